@@ -1,0 +1,41 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CydaVio
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Clasificacion : ContentPage
+    {
+        public Clasificacion(string carril)
+        {
+            InitializeComponent();
+            BackgroundColor = Color.White;
+        }
+
+        private async void LMP_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/lemans-series-clasificacion"));
+        }
+        private async void SCA_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/scaleauto-gt3-clasificacion"));
+        }
+        private async void F1_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/f1-nsr-clasificacion"));
+        }
+        private async void Inter_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/interseries-clasificacion"));
+        }
+        private async void SCA24_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/scaleauto-gt-cup-clasificacion"));
+        }
+        private async void GRC_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(new Visor("https://slotclub.example/clasificaciones/grupo-c-1-24-clasificacion"));
+        }
+    }
+}
