@@ -12,6 +12,15 @@ namespace CydaVio.Droid {
 		static Resource() {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
+		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7f080000
+			public const int ic_launcher = 2131230720;
+			
+			private Drawable() {
+			}
+		}
 	}
 }
 #pragma warning restore 1591

@@ -1,0 +1,9 @@
+namespace CydaVio
+{
+    public interface IMiServicio
+    {
+        void Start();
+
+        void Stop();
+    }
+}
