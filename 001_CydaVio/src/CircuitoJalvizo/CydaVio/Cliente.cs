@@ -22,7 +22,7 @@ namespace CydaVio
             ip = ipText;
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), puerto);
-            socket.BeginConnect(endpoint, new AsyncCallback(ConnectCallback), socket);
+            await Task.Factory.FromAsync(socket.BeginConnect(endpoint, null, socket), ConnectCallback);
             return resultResp;
         }
 
@@ -32,7 +32,7 @@ namespace CydaVio
             ip = ipText;
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), puerto);
-            socket.BeginConnect(endpoint, new AsyncCallback(ConnectCallbackRei), socket);
+            await Task.Factory.FromAsync(socket.BeginConnect(endpoint, null, socket), ConnectCallbackRei);
             return resultResp;
         }
 
