@@ -68,7 +68,7 @@ namespace Android.Content
     {
         static readonly Dictionary<Type, Service> servicios = new Dictionary<Type, Service>();
 
-        public ComponentName StartForegroundService(Intent service)
+        public void StartForegroundService(Intent service)
         {
             lock (servicios)
             {
@@ -79,25 +79,18 @@ namespace Android.Content
                 }
                 servicio.OnStartCommand(service, 0, 1);
             }
-            return new ComponentName();
         }
 
-        public bool StopService(Intent name)
+        public void StopService(Intent name)
         {
             lock (servicios)
             {
-                if (!servicios.Remove(name.Tipo))
+                if (servicios.Remove(name.Tipo))
                 {
-                    return false;
+                    Console.WriteLine("service stopped: " + name.Tipo.Name);
                 }
             }
-            Console.WriteLine("service stopped: " + name.Tipo.Name);
-            return true;
         }
-    }
-
-    public class ComponentName
-    {
     }
 }
 
@@ -198,7 +191,8 @@ namespace Android.App
 
     public class Notification
     {
-        string canal, titulo, texto;
+        internal string Canal;
+        string titulo, texto;
         PendingIntent intencion;
 
         public class Builder
@@ -207,7 +201,7 @@ namespace Android.App
 
             public Builder(Context context, string channelId)
             {
-                notificacion.canal = channelId;
+                notificacion.Canal = channelId;
             }
 
             public Builder SetContentTitle(string title)
@@ -253,8 +247,6 @@ namespace Android.App
                 return notificacion;
             }
         }
-
-        internal string Canal => canal;
 
         public override string ToString()
         {

@@ -22,9 +22,10 @@ namespace LapServer
 
         public static void Main(string[] args)
         {
+            var direccion = args.Length > 0 ? args[0] : "127.0.0.1:8080";
             var servidor = new ServidorVueltas();
-            servidor.Iniciar(args.Length > 0 ? args[0] : "127.0.0.1:8080");
-            Console.WriteLine("Servicio de vueltas en http://" + (args.Length > 0 ? args[0] : "127.0.0.1:8080") + " y TCP " + PuertoTcp);
+            servidor.Iniciar(direccion);
+            Console.WriteLine("Servicio de vueltas en http://" + direccion + " y TCP " + PuertoTcp);
             string linea;
             while ((linea = Console.ReadLine()) != null)
             {

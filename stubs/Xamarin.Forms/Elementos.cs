@@ -1,6 +1,5 @@
 // Stand-in of Xamarin.Forms: the element tree, bindings, pages, navigation and the application.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
