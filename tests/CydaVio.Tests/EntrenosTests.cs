@@ -8,12 +8,12 @@ namespace CydaVio.Tests
 {
     public class EntrenosTests : PruebaTelefono
     {
-        string Conectar(int carril, params string[] antes)
+        void Conectar(int carril, params string[] antes)
         {
             Servidor.Orden(carril + "U", true);
             Hacer("tap conf.png", "type Ip " + DireccionServidor, "tap Salvar Cambios", "back", "tap icon.png", "pick CarrilPic " + (carril - 1));
             Hacer(antes);
-            return Hacer("tap Conectar Carril");
+            Hacer("tap Conectar Carril");
         }
 
         [Fact]
@@ -23,7 +23,7 @@ namespace CydaVio.Tests
             Servidor.Vuelta(2, 5.1);
             Servidor.Vuelta(2, 4.8);
             Servidor.Vuelta(2, 5.25);
-            Hacer("tap conf.png", "type Ip " + DireccionServidor, "tap Salvar Cambios", "back", "tap icon.png", "pick CarrilPic 1", "check chkSonido", "tap Conectar Carril");
+            Conectar(2, "check chkSonido");
             Assert.Contains("notification 1: CydaVio: Conectado al carril\n", Salida);
             Esperar("label miLabel: INFORMACIÓN DEL CARRIL\n", "label miLabelVRT: Vuelta Rápida Tiempo: 4.800\n", "label miLabelVUT: Última Vuelta: 5.250\n",
                 "label miLabelVT: Num Vueltas: 3\n", "label miLabelVR: Vuelta Rápida: 2\n", "label miLabelVTT: Últimas Vueltas: 5.250\n4.800\n5.100\n");
