@@ -31,6 +31,7 @@ namespace CydaVio
         string resp = "";
         string dirIpFin = "";
         IEnumerable<Locale> locales;
+        static HttpClient client = new HttpClient();
 
         /// <summary>
         /// Datos
@@ -179,6 +180,7 @@ namespace CydaVio
                 lg.EscribirLog("Se llama a bloqueo");
                 var item = (MyItem)CarrilPic.SelectedItem;
                 resp = await GetInfoCarril(item.Value + "B", "B");
+                if (resp == "") return;
                 bloqueo = true;
                 miLabel.Text = "CARRIL BLOQUEADO!!";
             }
@@ -202,6 +204,7 @@ namespace CydaVio
                 lg.EscribirLog("Se llama a reinicio");
                 var item = (MyItem)CarrilPic.SelectedItem;
                 resp = await GetInfoCarril(item.Value + "R", "R");                
+                if (resp == "") return;
                 var arrayDeCadenas = resp.Split(';');                
                 miLabelVT.Text = "Num Vueltas: 0";
                 miLabelVR.Text = "Vuelta Rápida: 0";
@@ -232,6 +235,7 @@ namespace CydaVio
                     lg.EscribirLog("Se llama a DESbloqueo");
                     var item = (MyItem)CarrilPic.SelectedItem;
                     resp = await GetInfoCarril(item.Value + "U", "U");
+                    if (resp == "") return;
                     bloqueo = false;
                     miLabel.Text = "INFORMACIÓN DEL CARRIL";
                 }
@@ -410,7 +414,6 @@ namespace CydaVio
         {
             try
             {
-                var client = new HttpClient();
                 var response = await client.GetAsync(String.Format("http://" + dirIpFin + "/api/Carril?info={0}", carril));
                 response.EnsureSuccessStatusCode();
 
@@ -436,7 +439,7 @@ namespace CydaVio
                 {
                     valor = true;
                     var arrayDeCadenas = resp.Split(';');
-                    if ((arrayDeCadenas[0].ToString() + "D" == carril) && (arrayDeCadenas.Length > 3) && (opt == "D"))
+                    if ((arrayDeCadenas[0].ToString() + "D" == carril) && (arrayDeCadenas.Length > 4) && (opt == "D"))
                     {
                         var numVueltas = 0;
                         if (!bloqueo)
@@ -476,6 +479,7 @@ namespace CydaVio
             catch (Exception ex)
             {
                 errMsg = ex.Message;
+                miLabel.Text = "No se ha podido conectar ";
             }
             return "";
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using LapServer;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -59,9 +60,18 @@ namespace CydaVio.Tests
         }
 
         [Fact]
+        public void LasOrdenesSinServicioNoCambianElCarril()
+        {
+            Hacer("tap conf.png", "type Ip 127.0.0.1:1", "tap Salvar Cambios", "back", "tap icon.png", "pick CarrilPic 3", "tap Conectar Carril", "tap Bloquear Carril");
+            Esperar("label miLabel: No se ha podido conectar \n");
+            Assert.False(CydaVio.Datos.bloqueo);
+            Hacer("back");
+        }
+
+        [Fact]
         public void GuardarVueltasGuardaElEntrenoDelCoche()
         {
-            File.WriteAllText(Fichero("coches.txt"), "Ferrari\nPorsche\n");
+            File.WriteAllText(Fichero("coches.txt"), "Ferrari\nPorsche\nF1/F2\n");
             Servidor.Orden("5R", true);
             Servidor.Vuelta(5, 7.25);
             Conectar(5);
@@ -73,7 +83,11 @@ namespace CydaVio.Tests
             var fichero = Fichero("EntrenoCoche_Porsche_" + DateTime.Now.ToShortDateString().Replace("/", "_") + ".txt");
             var coche = JsonConvert.DeserializeObject<MyCoche>(File.ReadAllText(fichero));
             Assert.Equal(("Porsche", "Plafit", "Num Vueltas: 1", "Vuelta Rápida Tiempo: 7.250"), (coche.Coche, coche.Chasis, coche.Vueltas, coche.VueltaRapida));
+            Hacer("pick CochesPic 2", "tap btnSave");
+            Assert.Contains("alert: ERROR: No se han podido guardar los datos. [OK]", Salida);
             Hacer("back", "back");
+            Telefono.PaginaActual.Navigation.PushModalAsync(new Guardar("5;1;1;7.250", ""));
+            Assert.Contains("label miLabelVRT: Vuelta Rápida Tiempo: 7.250\nlabel miLabelVUT: Última Vuelta: \nlabel miLabelVT: Num Vueltas: 1\n", Telefono.Pantalla());
         }
 
         [Fact]
@@ -101,6 +115,7 @@ namespace CydaVio.Tests
             Hacer("tap Conectar");
             Esperar("label miLabelVRT1: Vuelta Rápida: 5.500\nlabel miLabelVUT1: Última Vuelta: 5.500\nlabel miLabelVT1: Num Vueltas: 1\n",
                 "label miLabelVRT8: Vuelta Rápida: 6.125\nlabel miLabelVUT8: Última Vuelta: 6.125\nlabel miLabelVT8: Num Vueltas: 2\n");
+            Assert.True(Conexiones(18080) < 8);
             Hacer("back");
         }
 
@@ -112,6 +127,7 @@ namespace CydaVio.Tests
             Servidor.Vuelta(3, 4.25);
             Assert.Equal("2;2;4.250;4.250;4.250;4.500", await Cliente.ConectarAsync(3, "127.0.0.1"));
             Assert.Equal("0;0;0.000;0.000", await Cliente.ReiniciaAsync(3, "127.0.0.1"));
+            Assert.Equal(0, Conexiones(ServidorVueltas.PuertoTcp));
             Assert.StartsWith("3\n0\n", Servidor.Orden("3D", true));
         }
     }

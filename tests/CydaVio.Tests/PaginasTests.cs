@@ -36,6 +36,10 @@ namespace CydaVio.Tests
             Assert.Contains("entry Ip: 127.0.0.1:9999\n", pantalla);
             Assert.Contains("entry Ip24: 127.0.0.1:9998\n", pantalla);
             Assert.Contains("list lstCoches: 0 Porsche |", pantalla);
+            File.Delete(Fichero("coches.txt"));
+            Directory.CreateDirectory(Fichero("coches.txt"));
+            Hacer("tap Salvar Cambios");
+            Assert.Contains("alert: ERROR: No se han podido guardar los datos. [OK]", Salida);
         }
 
         [Fact]

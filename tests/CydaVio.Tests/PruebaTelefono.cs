@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using LapServer;
 using Phone;
@@ -66,6 +67,12 @@ namespace CydaVio.Tests
         protected string Fichero(string nombre)
         {
             return Path.Combine(Carpeta, nombre);
+        }
+
+        protected static int Conexiones(int puerto)
+        {
+            return File.ReadLines("/proc/net/tcp").Concat(File.ReadLines("/proc/net/tcp6")).Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Count(c => c[2].EndsWith(":" + puerto.ToString("X4")) && (c[3] == "01" || c[3] == "08"));
         }
 
         public void Dispose()

@@ -29,7 +29,7 @@ namespace CydaVio
 				miLabelVT.Text="Num Vueltas: "+partes[1];
 				miLabelVR.Text="Vuelta Rápida: "+partes[2];
 				miLabelVRT.Text="Vuelta Rápida Tiempo: "+partes[3];
-				miLabelVUT.Text="Última Vuelta: "+partes[4];
+				miLabelVUT.Text="Última Vuelta: "+(partes.Length>4 ? partes[4] : "");
 				miLabelVTT.Text="Últimas Vueltas: ";
 				for (int i = 5; i < partes.Length; i++)
 				{
@@ -101,6 +101,7 @@ namespace CydaVio
 			}
 			catch (Exception)
 			{
+				DisplayAlert("ERROR", "No se han podido guardar los datos.", "OK");
 			}
 		}
 		private string[] coches;

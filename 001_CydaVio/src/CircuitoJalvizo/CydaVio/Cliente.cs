@@ -23,6 +23,7 @@ namespace CydaVio
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), puerto);
             await Task.Factory.FromAsync(socket.BeginConnect(endpoint, null, socket), ConnectCallback);
+            socket.Close();
             return resultResp;
         }
 
@@ -33,6 +34,7 @@ namespace CydaVio
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ip), puerto);
             await Task.Factory.FromAsync(socket.BeginConnect(endpoint, null, socket), ConnectCallbackRei);
+            socket.Close();
             return resultResp;
         }
 

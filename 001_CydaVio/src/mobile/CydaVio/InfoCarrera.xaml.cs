@@ -9,6 +9,7 @@ namespace CydaVio
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InfoCarrera : ContentPage
     {
+        static HttpClient client = new HttpClient();
         bool valor = false;
         string dirIpFin = "";
         string errMsg = "";
@@ -82,7 +83,6 @@ namespace CydaVio
         {
             try
             {
-                var client = new HttpClient();
                 var resp = await client.GetStringAsync(String.Format("http://" + dirIpFin + "/api/Carril?info={0}D", carril));
                 var arrayDeCadenas = resp.Replace("\\n", ";").Replace("\"", "").Split(';');
                 if (arrayDeCadenas.Length > 4)

@@ -57,7 +57,7 @@ namespace CydaVio
             }
             catch (Exception)
             {
-                           
+                DisplayAlert("ERROR", "No se han podido guardar los datos.", "OK");
             }
         }
 
