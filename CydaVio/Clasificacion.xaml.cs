@@ -7,7 +7,7 @@ namespace CydaVio
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Clasificacion : ContentPage
     {
-        public Clasificacion(string carril)
+        public Clasificacion(string titulo)
         {
             InitializeComponent();
             BackgroundColor = Color.White;

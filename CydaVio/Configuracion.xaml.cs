@@ -17,7 +17,7 @@ namespace CydaVio
 
         private string[] coches;
         ObservableCollection<string> data = new ObservableCollection<string>();
-        public Configuracion(string carril)
+        public Configuracion(string titulo)
         {
             InitializeComponent();
             Ip.Text = dirIp32;
@@ -28,9 +28,9 @@ namespace CydaVio
             if (File.Exists(memoria))
             {
                 coches = File.ReadAllLines(memoria);
-                foreach (var tripu in coches)
+                foreach (var coche in coches)
                 {
-                    data.Add(tripu);
+                    data.Add(coche);
                 }
             }
             lstCoches.ItemsSource = data;
@@ -47,9 +47,9 @@ namespace CydaVio
                 {
                     File.Delete(memoria);
                 }
-                foreach (var tripu in lstCoches.ItemsSource)
+                foreach (var coche in lstCoches.ItemsSource)
                 {
-                    File.AppendAllText(memoria, tripu + System.Environment.NewLine);
+                    File.AppendAllText(memoria, coche + System.Environment.NewLine);
                 }
                 dirIp32 = Ip.Text;
                 dirIp24 = Ip24.Text;

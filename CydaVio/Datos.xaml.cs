@@ -37,7 +37,7 @@ namespace CydaVio
         /// Datos
         /// Sets the binding information and initializes the label.
         /// </summary>
-        public Datos(string carril)
+        public Datos(string titulo)
         {            
             InitializeComponent();
             BindingContext = new MyViewModel();

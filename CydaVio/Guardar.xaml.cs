@@ -42,7 +42,7 @@ namespace CydaVio
 				entryCarroc.Text=coche.Carroceria;
 				entryChas.Text=coche.Chasis;
 				CochesPic.SelectedItem=coche.Coche;
-				ebtryCorona.Text=coche.Corona;
+				entryCorona.Text=coche.Corona;
 				miLabelVTT.Text=coche.DatosVueltas;
 				entryEjes.Text=coche.Ejes;
 				entryLlantasD.Text=coche.LlantasD;
@@ -76,7 +76,7 @@ namespace CydaVio
 						Carroceria = entryCarroc.Text,
 						Chasis = entryChas.Text,
 						Coche = CochesPic.SelectedItem.ToString(),
-						Corona = ebtryCorona.Text,
+						Corona = entryCorona.Text,
 						DatosVueltas = miLabelVTT.Text,
 						Ejes = entryEjes.Text,
 						LlantasD = entryLlantasD.Text,
