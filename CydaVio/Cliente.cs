@@ -61,9 +61,8 @@ namespace CydaVio
                 int bytesRec = handler.Receive(buffer);
                 resultResp = Encoding.ASCII.GetString(buffer, 0, bytesRec);                
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                resultResp = "Error " + e.ToString();
                 resultResp = "Error";
             }
         }
@@ -83,9 +82,8 @@ namespace CydaVio
                 int bytesRec = handler.Receive(buffer);
                 resultResp = Encoding.ASCII.GetString(buffer, 0, bytesRec);                
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                resultResp = "Error " + e.ToString();
                 resultResp = "Error";
             }
         }

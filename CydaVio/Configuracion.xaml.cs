@@ -49,7 +49,7 @@ namespace CydaVio
                 }
                 foreach (var coche in lstCoches.ItemsSource)
                 {
-                    File.AppendAllText(memoria, coche + System.Environment.NewLine);
+                    File.AppendAllText(memoria, coche + Environment.NewLine);
                 }
                 dirIp32 = Ip.Text;
                 dirIp24 = Ip24.Text;

@@ -55,7 +55,7 @@ namespace CydaVio
 
         /// <summary>
         /// Colores
-        /// A list to hold color options for UI display or settings (not directly used in this snippet).
+        /// A list to hold color options for UI display or settings.
         /// </summary>
         public List<string> Colores { get; set; }
         public void MiModeloDeVista()
@@ -205,7 +205,6 @@ namespace CydaVio
                 var item = (MyItem)CarrilPic.SelectedItem;
                 resp = await GetInfoCarril(item.Value + "R", "R");                
                 if (resp == "") return;
-                var arrayDeCadenas = resp.Split(';');                
                 miLabelVT.Text = "Num Vueltas: 0";
                 miLabelVR.Text = "Vuelta Rápida: 0";
                 miLabelVRT.Text = "Vuelta Rápida Tiempo: ";
@@ -304,9 +303,8 @@ namespace CydaVio
                     var arrayDeCadenas = resp.Split(';');
                     if (arrayDeCadenas.Length > 3)
                     {
-                        var numVueltas = 0;
-                        numVueltas = Convert.ToInt16(miLabelVT.Text.Replace("Num Vueltas: ", ""));
-                        miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[0].ToString();                        
+                        int numVueltas = Convert.ToInt16(miLabelVT.Text.Replace("Num Vueltas: ", ""));
+                        miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[0];                        
                         miLabelVR.Text = "Vuelta Rápida: " + arrayDeCadenas[1];
                         miLabelVRT.Text = "Vuelta Rápida Tiempo: " + arrayDeCadenas[2];
                         miLabelVUT.Text = "Última Vuelta: " + arrayDeCadenas[3];
@@ -315,7 +313,7 @@ namespace CydaVio
                         {
                             if (i < 10)
                             {
-                                miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i].ToString() + Environment.NewLine;
+                                miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i] + Environment.NewLine;
                             }
                         }
                         if (chkSonido.IsChecked)
@@ -378,9 +376,8 @@ namespace CydaVio
             {
                 if (arrayDeCadenas.Length > 3)
                 {
-                    var numVueltas = 0;
-                    numVueltas = Convert.ToInt16(miLabelVT.Text.Replace("Num Vueltas: ", ""));
-                    miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[0].ToString();                    
+                    int numVueltas = Convert.ToInt16(miLabelVT.Text.Replace("Num Vueltas: ", ""));
+                    miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[0];                    
                     miLabelVR.Text = "Vuelta Rápida: " + arrayDeCadenas[1];
                     miLabelVRT.Text = "Vuelta Rápida Tiempo: " + arrayDeCadenas[2];
                     miLabelVUT.Text = "Última Vuelta: " + arrayDeCadenas[3];
@@ -389,7 +386,7 @@ namespace CydaVio
                     {
                         if (i < 10)
                         {
-                            miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i].ToString() + Environment.NewLine;
+                            miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i] + Environment.NewLine;
                         }
                     }
                     if (Convert.ToInt16(arrayDeCadenas[0]) > numVueltas)
@@ -418,8 +415,7 @@ namespace CydaVio
                 response.EnsureSuccessStatusCode();
 
                 var resp = await response.Content.ReadAsStringAsync();
-                var sep = ";";
-                resp = resp.Replace("\\n", sep).Replace("\"", "");
+                resp = resp.Replace("\\n", ";").Replace("\"", "");
                 if (!bloqueo) //para que no cambie el carril
                 {
                     miLabel.Text = "INFORMACIÓN DEL CARRIL"; 
@@ -439,13 +435,13 @@ namespace CydaVio
                 {
                     valor = true;
                     var arrayDeCadenas = resp.Split(';');
-                    if ((arrayDeCadenas[0].ToString() + "D" == carril) && (arrayDeCadenas.Length > 4) && (opt == "D"))
+                    if ((arrayDeCadenas[0] + "D" == carril) && (arrayDeCadenas.Length > 4) && (opt == "D"))
                     {
                         var numVueltas = 0;
                         if (!bloqueo)
                         {
                             numVueltas = Convert.ToInt16(miLabelVT.Text.Replace("Num Vueltas: ", ""));
-                            miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[1].ToString();
+                            miLabelVT.Text = "Num Vueltas: " + arrayDeCadenas[1];
                             miLabelVR.Text = "Vuelta Rápida: " + arrayDeCadenas[2];
                             miLabelVRT.Text = "Vuelta Rápida Tiempo: " + arrayDeCadenas[3];
                             miLabelVUT.Text = "Última Vuelta: " + arrayDeCadenas[4];
@@ -454,7 +450,7 @@ namespace CydaVio
                             {
                                 if (i < 20)
                                 {
-                                    miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i].ToString() + Environment.NewLine;
+                                    miLabelVTT.Text = miLabelVTT.Text + arrayDeCadenas[i] + Environment.NewLine;
                                 }
                             }
                         }
@@ -467,8 +463,7 @@ namespace CydaVio
                             }
                             var vuelta = miLabelVUT.Text.Replace("Última Vuelta: ", "");
                             int pos = vuelta.IndexOf(".");
-                            var ent = vuelta.Substring(0, pos);
-                            await CrossTextToSpeech.Current.Speak(ent, null, 1f, 1.5f, 1);
+                            await CrossTextToSpeech.Current.Speak(vuelta.Substring(0, pos), null, 1f, 1.5f, 1);
                             await CrossTextToSpeech.Current.Speak(vuelta.Substring(pos + 1, 2), null, 1f, 1.5f, 1);
                         }
                     }                    

@@ -33,7 +33,7 @@ namespace CydaVio
 
                 CargaFicheros();
             }
-            catch (Exception exception)
+            catch (Exception)
             {
             }
         }
@@ -50,7 +50,7 @@ namespace CydaVio
                     data.Remove(lstFich.SelectedItem.ToString());
                 }
             }
-            catch (Exception exception)
+            catch (Exception)
             {
             }
         }
